@@ -1,0 +1,60 @@
+using UnityEngine;
+
+/// <summary>
+/// Level select button: shows the saved stars and decides whether the level can be opened.
+/// </summary>
+public class LevelButton : MonoBehaviour
+{
+    public int level;
+    public LevelSelect levelSelect;
+    public GameObject[] stars;
+    private bool avalible;
+
+    private void Start()
+    {
+        int l = LevelStats.GetLevelStats(levelSelect.world, level, levelSelect.levelType);
+        for (int i = 0; i < stars.Length; ++i)
+        {
+            if (i < l)
+            {
+                stars[i].SetActive(true);
+            }
+            else
+            {
+                stars[i].SetActive(false);
+            }
+        }
+
+        if (level > 1)
+        {
+            // A level opens if the previous level or this one has at least one star; level 1 is
+            // always open.
+            if (LevelStats.GetLevelStats(levelSelect.world, level - 1, levelSelect.levelType) == 0 && 
+                LevelStats.GetLevelStats(levelSelect.world, level, levelSelect.levelType) == 0)
+            {
+                avalible = false;
+                GetComponent<UIWidget>().alpha = 0.5f;
+            }
+            else
+            {
+                avalible = true;
+            }
+        }
+        else
+        {
+            avalible = true;
+        }
+        // This overrides the result above, so every level is clickable even when it is drawn at
+        // half alpha.
+        avalible = true;
+    }
+
+    public void LevelButton_Click()
+    {
+        if (avalible)
+        {
+            NMainMenu.Instance.OnLevelButton_Click();
+            levelSelect.SelectLevel(level);
+        }
+    }
+}
