@@ -56,9 +56,9 @@ public class CTController : MonoBehaviour {
 
     protected virtual void nGameMenu_OnStateChanged(NGameMenu.NGameMenuState state)
     {
-        // Every state other than pause disables control; the pause state is the one that
+        // Every state other than Game disables control; the Game state is the one that
         // re-enables the player, joystick and shot button.
-        if (state != NGameMenu.NGameMenuState.pause)
+        if (state != NGameMenu.NGameMenuState.Game)
         {
             if (player)
                 player.enabled = false;

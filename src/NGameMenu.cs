@@ -213,7 +213,7 @@ public class NGameMenu : NMenu
 
     private void Shop_OnStateChanged(Shop.ShopState state)
     {
-        if (state == Shop.ShopState.Closed)
+        if (state == Shop.ShopState.Hidden)
         {
             SetActive(mainWidget, true);
         }
@@ -515,7 +515,7 @@ public class NGameMenu : NMenu
 
     public void OnMenuButton_Click()
     {
-        if (Shop.Instance.State == Shop.ShopState.Closed)
+        if (Shop.Instance.State == Shop.ShopState.Hidden)
         {
             SoundPlayer.Instance.PlayClick();
             SendEvent("Menu");
@@ -529,7 +529,7 @@ public class NGameMenu : NMenu
     /// </summary>
     public void OnRestartButton_Click()
     {
-        if (Shop.Instance.State == Shop.ShopState.Closed)
+        if (Shop.Instance.State == Shop.ShopState.Hidden)
         {
             SoundPlayer.Instance.PlayClick();
             SendEvent("Restart");
@@ -540,7 +540,7 @@ public class NGameMenu : NMenu
 
     public void OnNextButton_Click()
     {
-        if (Shop.Instance.State == Shop.ShopState.Closed)
+        if (Shop.Instance.State == Shop.ShopState.Hidden)
         {
             SoundPlayer.Instance.PlayClick();
             SendEvent("Next");

@@ -158,9 +158,9 @@ public class NMainMenu : NMenu
                 state = NMenuState.LevelsType;
                 break;
             case NMenuState.Shop:
-                // Shop-to-list navigation only happens from the Shop or Closed substate, so deeper
+                // Shop-to-list navigation only happens from the Shop or Hidden substate, so deeper
                 // shop screens can handle Back themselves.
-                if (Shop.Instance.State == Shop.ShopState.Shop || Shop.Instance.State == Shop.ShopState.Closed)
+                if (Shop.Instance.State == Shop.ShopState.Shop || Shop.Instance.State == Shop.ShopState.Hidden)
                     state = selectedLevelsType;
                 break;
             case NMenuState.LevelsType:
@@ -279,7 +279,7 @@ public class NMainMenu : NMenu
 
     public void OnBackButton_Click()
     {
-        if (Shop.Instance.State == Shop.ShopState.Closed)
+        if (Shop.Instance.State == Shop.ShopState.Hidden)
         {
             Back();
             SoundPlayer.Instance.PlayClick();
@@ -294,7 +294,7 @@ public class NMainMenu : NMenu
 
     public void OnCampaignButton_Click()
     {
-        if (Shop.Instance.State == Shop.ShopState.Closed)
+        if (Shop.Instance.State == Shop.ShopState.Hidden)
         {
             state = NMenuState.CampaignLevels;
             SoundPlayer.Instance.PlayClick();    
@@ -303,7 +303,7 @@ public class NMainMenu : NMenu
 
     public void OnSurvivalButton_Click()
     {
-        if (Shop.Instance.State == Shop.ShopState.Closed)
+        if (Shop.Instance.State == Shop.ShopState.Hidden)
         {
             state = NMenuState.SurvivalLevels;
             SoundPlayer.Instance.PlayClick();    
@@ -312,7 +312,7 @@ public class NMainMenu : NMenu
 
     public void OnLevelButton_Click()
     {
-        if (Shop.Instance.State == Shop.ShopState.Closed)
+        if (Shop.Instance.State == Shop.ShopState.Hidden)
         {
             state = NMenuState.Shop;
             SoundPlayer.Instance.PlayClick();    

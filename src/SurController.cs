@@ -138,7 +138,7 @@ public class SurController : CTController
         waves[currentWave].Remove(ai.gameObject);
         CheckWin();
 
-        if (nGameMenu.State == NGameMenu.NGameMenuState.Playing)
+        if (nGameMenu.State == NGameMenu.NGameMenuState.Game)
         {
             // About 5 percent of kills drop one health, about 15 percent drop the enemy's gold,
             // and the rest drop nothing.

@@ -82,7 +82,7 @@ public class WoTController : CTController
         enemies.Remove(ai);
         CheckWin();
 
-        if (nGameMenu.State == NGameMenu.NGameMenuState.Playing)
+        if (nGameMenu.State == NGameMenu.NGameMenuState.Game)
         {
             // About 10 percent health drop and 30 percent gold drop, higher than in survival.
             float r = Random.Range(0f, 1f);

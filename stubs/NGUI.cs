@@ -1,0 +1,90 @@
+// Stand-in for NGUI, the interface add-on (UIWidget, UILabel, UISprite, UISlider, UIButton): a small
+// working replacement written from what the game's scripts and the host call. Nothing is drawn.
+using System.Reflection;
+using UnityEngine;
+
+public class UIWidget : MonoBehaviour
+{
+    public Color color = Color.white;
+    public GameObject anchorTarget;
+    public int[] anchorOffsets;
+
+    public float alpha
+    {
+        get { return color.a; }
+        set { color.a = value; }
+    }
+
+    public void SetAnchor(GameObject go, int left, int bottom, int right, int top)
+    {
+        anchorTarget = go;
+        anchorOffsets = new[] { left, bottom, right, top };
+    }
+}
+
+public class UILabel : UIWidget
+{
+    public string text;
+
+    protected virtual void Awake()
+    {
+    }
+}
+
+public class UISprite : UIWidget
+{
+}
+
+/// <summary>
+/// Calls a method by name on its target, as NGUI's event delegates do, with an argument when the
+/// method takes one.
+/// </summary>
+public class UIEventTarget : MonoBehaviour
+{
+    public MonoBehaviour target;
+    public string method;
+    public Object argument;
+
+    protected void Notify()
+    {
+        if (!target)
+            return;
+        MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+        m.Invoke(target, m.GetParameters().Length == 1 ? new object[] { argument } : null);
+    }
+}
+
+/// <summary>
+/// Tells its target when its value changes.
+/// </summary>
+public class UISlider : UIEventTarget
+{
+    float current = 1f;
+
+    public float value
+    {
+        get { return current; }
+        set
+        {
+            value = Mathf.Clamp01(value);
+            if (value == current)
+                return;
+            current = value;
+            Notify();
+        }
+    }
+}
+
+/// <summary>
+/// Calls its handler when clicked while active and enabled.
+/// </summary>
+public class UIButton : UIEventTarget
+{
+    public bool Click()
+    {
+        if (!enabled || !gameObject.activeInHierarchy)
+            return false;
+        Notify();
+        return true;
+    }
+}

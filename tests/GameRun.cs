@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One run of the game: the host, the scripts and the engine stand-in loaded afresh, so every
+/// static starts anew as in a new process; commands are typed as at the host's prompt.
+/// </summary>
+public class GameRun
+{
+    readonly Assembly[] assemblies;
+    public readonly string Prefs = Path.GetTempFileName();
+    public string Output = string.Empty;
+
+    class Context : AssemblyLoadContext
+    {
+        protected override Assembly Load(AssemblyName name)
+        {
+            string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+            return new[] { "Example", "Game", "Stubs" }.Contains(name.Name) ? LoadFromAssemblyPath(path) : null;
+        }
+    }
+
+    public GameRun(params string[] prefs)
+    {
+        File.WriteAllLines(Prefs, prefs);
+        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Prefs);
+        var context = new Context();
+        assemblies = new[] { "Example", "Game", "Stubs" }.Select(n => context.LoadFromAssemblyName(new AssemblyName(n))).ToArray();
+    }
+
+    public Type Type(string name)
+    {
+        return assemblies.Select(a => a.GetType(name)).First(t => t != null);
+    }
+
+    public object Call(string type, string method, params object[] args)
+    {
+        return Capture(() => Type(type).GetMethod(method).Invoke(null, args));
+    }
+
+    public object Get(string type, string member)
+    {
+        Type t = Type(type);
+        PropertyInfo p = t.GetProperty(member);
+        return p != null ? p.GetValue(null) : t.GetField(member).GetValue(null);
+    }
+
+    object Capture(Func<object> action)
+    {
+        TextWriter old = Console.Out;
+        var w = new StringWriter();
+        Console.SetOut(w);
+        try
+        {
+            return action();
+        }
+        finally
+        {
+            Console.SetOut(old);
+            Output += w.ToString();
+        }
+    }
+
+    /// <summary>Starts the game: the menu scene loads.</summary>
+    public GameRun Start()
+    {
+        Call("Host", "Start");
+        return this;
+    }
+
+    /// <summary>Types the commands; returns what they printed.</summary>
+    public string Do(params string[] commands)
+    {
+        int from = Output.Length;
+        foreach (string c in commands)
+            Call("Host", "Execute", c);
+        return Output.Substring(from);
+    }
+
+    public string Pref(string key)
+    {
+        return File.ReadAllLines(Prefs).Where(l => l.StartsWith(key + "\t")).Select(l => l.Substring(key.Length + 1)).FirstOrDefault();
+    }
+}
