@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -9,6 +11,18 @@ public static class Host
 {
     public static void Start()
     {
+        Engine.AddScene("Menu", MenuScene.Build);
+        Engine.Load(0);
+    }
+
+    static float Number(string s)
+    {
+        return float.Parse(s, CultureInfo.InvariantCulture);
+    }
+
+    static GameObject[] Active<T>() where T : Component
+    {
+        return Engine.Objects.Where(o => o.activeInHierarchy && o.GetComponent<T>()).ToArray();
     }
 
     public static void Execute(string line)
@@ -18,6 +32,45 @@ public static class Host
             return;
         switch (w[0])
         {
+            case "frames":
+                for (int i = 0; i < int.Parse(w[1]) && !Engine.quit; i++)
+                    Engine.Frame();
+                break;
+            case "click":
+                GameObject button = Active<UIButton>().FirstOrDefault(b => b.name == w[1]);
+                if (button == null)
+                    Console.WriteLine("Error: no active button " + w[1]);
+                else
+                    foreach (UIButton b in button.GetComponents<UIButton>())
+                        b.Click();
+                break;
+            case "slide":
+                GameObject slider = Active<UISlider>().FirstOrDefault(b => b.name == w[1]);
+                if (slider == null)
+                    Console.WriteLine("Error: no active slider " + w[1]);
+                else
+                    slider.GetComponent<UISlider>().value = Number(w[2]);
+                break;
+            case "key":
+                Engine.PressKey(KeyCode.Escape);
+                break;
+            case "touch":
+            case "tap":
+                Engine.Touch(Number(w[1]), Number(w[2]), w[0] == "tap");
+                break;
+            case "release":
+                Engine.Release();
+                break;
+            case "load":
+                Application.LoadLevel(w[1]);
+                Engine.Frame();
+                break;
+            case "seed":
+                UnityEngine.Random.seed = int.Parse(w[1]);
+                break;
+            case "show":
+                Show();
+                break;
             case "quit":
                 Application.Quit();
                 break;
@@ -25,6 +78,25 @@ public static class Host
                 Console.WriteLine("Error: unknown command " + w[0]);
                 break;
         }
+    }
+
+    static void Show()
+    {
+        Console.WriteLine("scene: " + Application.loadedLevelName);
+        if (NMainMenu.Instance)
+            Console.WriteLine("menu: " + NMainMenu.Instance.State + "; shop: " + Shop.Instance.State);
+        Console.WriteLine("gold: " + Player.Gold + "; tank: " + Player.SelectedTankId);
+        foreach (GameObject o in Active<UILabel>())
+            Console.WriteLine("label " + o.name + ": " + o.GetComponent<UILabel>().text);
+        Console.WriteLine("buttons: " + string.Join(", ", Active<UIButton>().Select(Describe)));
+    }
+
+    /// <summary>A button's name, "(dim)" when dimmed, a star for each star shown on it.</summary>
+    static string Describe(GameObject b)
+    {
+        UIWidget w = b.GetComponent<UIWidget>();
+        int stars = b.GetComponentsInChildren<Transform>().Count(t => t.name == "Star");
+        return b.name + (w && w.alpha < 1 ? "(dim)" : "") + new string('*', stars);
     }
 
     public static void Main(string[] args)

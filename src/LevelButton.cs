@@ -44,9 +44,6 @@ public class LevelButton : MonoBehaviour
         {
             avalible = true;
         }
-        // This overrides the result above, so every level is clickable even when it is drawn at
-        // half alpha.
-        avalible = true;
     }
 
     public void LevelButton_Click()

@@ -22,8 +22,8 @@ public class LevelStats
         campaignStats = new int[worldsCount, levelsCount];
         survivalStats = new int[worldsCount, levelsCount];
 
-        // Copies the old "Level{i}" keys into the new campaign keys for world 1 whenever Level0 is
-        // above zero, which happens again on every start.
+        // Copies the old "Level{i}" keys into the new campaign keys for world 1 when Level0 is
+        // above zero, then sets Level0 to 0 so the copy runs only once.
         if (PlayerPrefsPlus.GetInt("Level0") > 0)
         {
             Debug.Log("here");
@@ -32,6 +32,7 @@ public class LevelStats
                 int level = PlayerPrefsPlus.GetInt("Level" + i.ToString(), 0);
                 PlayerPrefsPlus.SetInt("1_1_" + (i + 1).ToString(), level);
             }
+            PlayerPrefsPlus.SetInt("Level0", 0);
         }
 
         for (int i = 0; i < worldsCount; ++i)

@@ -51,6 +51,11 @@ public class GameRun
         return p != null ? p.GetValue(null) : t.GetField(member).GetValue(null);
     }
 
+    public void Set(object target, string member, object value)
+    {
+        target.GetType().GetProperty(member).SetValue(target, value);
+    }
+
     object Capture(Func<object> action)
     {
         TextWriter old = Console.Out;

@@ -231,6 +231,11 @@ namespace UnityEngine
             return (T)GetComponent(typeof(T));
         }
 
+        public T[] GetComponents<T>() where T : Component
+        {
+            return components.OfType<T>().Where(c => !c.destroyed).ToArray();
+        }
+
         public T GetComponentInChildren<T>() where T : Component
         {
             return GetComponentsInChildren<T>().FirstOrDefault();
