@@ -120,6 +120,13 @@ public static class MenuScene
         return shop;
     }
 
+    static GameObject Icon(string name, GameObject parent, bool active = true)
+    {
+        GameObject icon = Obj(name, parent, active);
+        icon.Add<UISprite>();
+        return icon;
+    }
+
     static GameObject LevelList(GameObject ui, NMainMenu menu, string name, LevelStats.LevelType type, int count)
     {
         GameObject widget = Obj(name, ui, false);
@@ -162,10 +169,10 @@ public static class MenuScene
         Obj("Settings", ui).Add<Settings>(s =>
         {
             s.settingsWidget = settingsWidget;
-            s.soundEnabled = Obj("SoundOn", settingsWidget);
-            s.soundDisabled = Obj("SoundOff", settingsWidget, false);
-            s.musicEnabled = Obj("MusicOn", settingsWidget);
-            s.musicDisabled = Obj("MusicOff", settingsWidget, false);
+            s.soundEnabled = Icon("SoundOn", settingsWidget);
+            s.soundDisabled = Icon("SoundOff", settingsWidget, false);
+            s.musicEnabled = Icon("MusicOn", settingsWidget);
+            s.musicDisabled = Icon("MusicOff", settingsWidget, false);
             Label<LocalizedUILabel>("SoundLabel", settingsWidget, "[Sound]");
             Label<LocalizedUILabel>("MusicLabel", settingsWidget, "[Music]");
             s.soundSlider = Obj("SoundSlider", settingsWidget).Add<UISlider>(u => { u.target = s; u.method = "OnSoundSlider_ValueChange"; });

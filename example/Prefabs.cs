@@ -113,10 +113,10 @@ public static class Prefabs
             return;
         holder = Obj("Prefabs", null, false);
         Object.DontDestroyOnLoad(holder);
-        Cluster = Bullet("ClusterBullet", true, true, 8);
-        PlayerBullet = Bullet("PlayerBullet", true, false, 10);
+        Cluster = Bullet("ClusterBullet", true, true, 12);
+        PlayerBullet = Bullet("PlayerBullet", true, false, 15);
         PlayerBullet.GetComponent<Bullet>().clusterPrefab = Cluster;
-        EnemyBullet = Bullet("EnemyBullet", false, false, 8);
+        EnemyBullet = Bullet("EnemyBullet", false, false, 10);
         Tanks = new[]
         {
             PlayerTank("BattleTank", 3, 1000, 1, 0).gameObject,
@@ -128,7 +128,7 @@ public static class Prefabs
         Tanks[3].GetComponent<TankPlayer>().PU_Reflection = true;
         TankAI enemy = Tank<TankAI>("EnemyTank", EnemyBullet, 1, 0);
         enemy.hpMax = 2;
-        enemy.maxSpeed = 600;
+        enemy.maxSpeed = 300;
         enemy.shotDelay = 2;
         enemy.shotSpread = 1;
         enemy.startNavTime = 3;

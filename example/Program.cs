@@ -12,6 +12,12 @@ public static class Host
     public static void Start()
     {
         Engine.AddScene("Menu", MenuScene.Build);
+        for (int mode = 1; mode <= 2; mode++)
+            for (int level = 1; level <= (mode == 1 ? 50 : 10); level++)
+            {
+                int m = mode, l = level;
+                Engine.AddScene("1_" + m + "_" + l.ToString("000"), () => LevelScene.Build(m, l));
+            }
         Engine.Load(0);
     }
 
@@ -85,10 +91,29 @@ public static class Host
         Console.WriteLine("scene: " + Application.loadedLevelName);
         if (NMainMenu.Instance)
             Console.WriteLine("menu: " + NMainMenu.Instance.State + "; shop: " + Shop.Instance.State);
+        if (NGameMenu.Instance)
+            Console.WriteLine("game: " + NGameMenu.Instance.State + "; shop: " + Shop.Instance.State + "; time scale: " + Time.timeScale);
+        CTController c = CTController.Instance;
+        if (c)
+        {
+            Console.WriteLine("player: " + (c.player ? "hp " + c.player.hpCur + "/" + c.player.hpMax + " at " + c.player.transform.position : "dead"));
+            TankAI[] enemies = Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<TankAI>()).Where(t => t).ToArray();
+            Console.WriteLine("enemies: " + enemies.Length + "; kills: " + c.kills + "/" + c.totalEnemies + "; shots: " + c.totalShots + "; hits: " + c.hitShots);
+            foreach (TankAI e in enemies)
+            {
+                Vector3 s = c.gameCamera.WorldToScreenPoint(e.transform.position);
+                Console.WriteLine("enemy hp " + e.hpCur + " at " + e.transform.position + " screen " + (int)s.x + " " + (int)s.y);
+            }
+        }
         Console.WriteLine("gold: " + Player.Gold + "; tank: " + Player.SelectedTankId);
         foreach (GameObject o in Active<UILabel>())
             Console.WriteLine("label " + o.name + ": " + o.GetComponent<UILabel>().text);
+        Console.WriteLine("icons: " + string.Join(", ", Active<UISprite>().Select(o => o.name)));
         Console.WriteLine("buttons: " + string.Join(", ", Active<UIButton>().Select(Describe)));
+        GameObject music = Engine.Objects.FirstOrDefault(o => o.name == "MusicPlayer");
+        AudioSource a = music ? music.GetComponent<AudioSource>() : null;
+        if (a)
+            Console.WriteLine("music: " + (a.isPlaying ? a.clip.name : "quiet") + " at volume " + a.volume.ToString("0.##", CultureInfo.InvariantCulture));
     }
 
     /// <summary>A button's name, "(dim)" when dimmed, a star for each star shown on it.</summary>

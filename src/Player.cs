@@ -265,10 +265,6 @@ public class Player:MonoBehaviour
         // A second Player in a later scene is destroyed, leaving the first as the only instance.
         if (instance == null || instance == this)
         {
-            // The flag is written false on every start, so remove_ads just below always reads
-            // false here.
-            PlayerPrefsPlus.SetBool("remove_ads", false);
-
             instance = this;
             DontDestroyOnLoad(gameObject);
 

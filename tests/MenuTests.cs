@@ -17,6 +17,7 @@ public class MenuTests
         Assert.Contains("menu: LevelsType; shop: Hidden", shown);
         Assert.Contains("gold: 100; tank: BattleTank", shown);
         Assert.Contains("MusicPlayer plays menu", game.Output);
+        Assert.Contains("Ads: banner 1 (YOUR_ADMOB_MENU_BANNER_UNIT_ID) created and shown", game.Output);
         Assert.Equal("0.3.0", game.Pref("Version"));
     }
 

@@ -151,6 +151,8 @@ namespace UnityEngine
 
     public class Material : Object
     {
+        internal static readonly Material Default = new Material("Default-Diffuse");
+
         public Material(string name)
         {
             this.name = name;

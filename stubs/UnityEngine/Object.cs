@@ -273,7 +273,7 @@ namespace UnityEngine
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             var go = new GameObject(type.ToString());
-            go.AddComponent<Renderer>();
+            go.AddComponent<Renderer>().sharedMaterial = Material.Default;
             go.AddComponent<BoxCollider>();
             return go;
         }

@@ -204,17 +204,19 @@ namespace UnityEngine
                     }
                     if (a.isTrigger || b.isTrigger)
                         continue;
-                    Vector3 push = Vector3.zero;
-                    float ca = (amin.x + amax.x) / 2, cb = (bmin.x + bmax.x) / 2;
-                    if (ox <= oz)
-                        push.x = ca < cb ? -ox : ox;
+                    Vector3 push = Vector3.zero, v = body.velocity;
+                    if (ox <= oy && ox <= oz)
+                        push.x = amin.x + amax.x < bmin.x + bmax.x ? -ox : ox;
+                    else if (oy <= oz)
+                        push.y = amin.y + amax.y < bmin.y + bmax.y ? -oy : oy;
                     else
-                        push.z = (amin.z + amax.z) / 2 < (bmin.z + bmax.z) / 2 ? -oz : oz;
+                        push.z = amin.z + amax.z < bmin.z + bmax.z ? -oz : oz;
                     body.transform.position += push;
-                    Vector3 v = body.velocity;
-                    if (push.x != 0 && v.x * push.x < 0)
+                    if (v.x * push.x < 0)
                         v.x = -v.x;
-                    if (push.z != 0 && v.z * push.z < 0)
+                    if (v.y * push.y < 0)
+                        v.y = -v.y;
+                    if (v.z * push.z < 0)
                         v.z = -v.z;
                     body.velocity = v;
                 }
