@@ -96,7 +96,7 @@ public static class Host
         CTController c = CTController.Instance;
         if (c)
         {
-            Console.WriteLine("player: " + (c.player ? "hp " + c.player.hpCur + "/" + c.player.hpMax + " at " + c.player.transform.position : "dead"));
+            Console.WriteLine("player: " + (c.player ? "hp " + c.player.hpCur + "/" + c.player.hpMax + " at " + c.player.transform.position + " facing " + Math.Round(c.player.transform.eulerAngles.y) % 360 : "dead"));
             TankAI[] enemies = Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<TankAI>()).Where(t => t).ToArray();
             Console.WriteLine("enemies: " + enemies.Length + "; kills: " + c.kills + "/" + c.totalEnemies + "; shots: " + c.totalShots + "; hits: " + c.hitShots);
             foreach (TankAI e in enemies)

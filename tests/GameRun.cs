@@ -51,6 +51,31 @@ public class GameRun
         return p != null ? p.GetValue(null) : t.GetField(member).GetValue(null);
     }
 
+    /// <summary>The live objects named so, as the engine holds them.</summary>
+    public dynamic[] Named(string name)
+    {
+        var all = (System.Collections.IEnumerable)Get("UnityEngine.Engine", "Objects");
+        return all.Cast<dynamic>().Where(o => o.name == name).ToArray();
+    }
+
+    /// <summary>
+    /// Taps on an enemy, as a player aims at what the screen shows, then lets the shot fly, until
+    /// the condition holds or the tries run out; returns the last show.
+    /// </summary>
+    public string ShootUntil(Func<string, bool> done, int tries = 30)
+    {
+        string shown = Do("show");
+        for (int i = 0; i < tries && !done(shown); i++)
+        {
+            var enemies = System.Text.RegularExpressions.Regex.Matches(shown, @"screen (-?\d+) (-?\d+)");
+            if (enemies.Count == 0)
+                break;
+            var e = enemies[i % enemies.Count];
+            shown = Do("tap " + e.Groups[1].Value + " " + e.Groups[2].Value, "frames 45", "show");
+        }
+        return shown;
+    }
+
     public void Set(object target, string member, object value)
     {
         target.GetType().GetProperty(member).SetValue(target, value);

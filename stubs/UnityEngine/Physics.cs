@@ -74,7 +74,7 @@ namespace UnityEngine
         /// <summary>
         /// The box turned with the object, measured along the world axes.
         /// </summary>
-        Vector3 Extents
+        internal virtual Vector3 Extents
         {
             get
             {
@@ -105,9 +105,14 @@ namespace UnityEngine
     {
         public float radius = 0.5f;
 
-        internal override Vector3 HalfSize
+        internal override Vector3 Extents
         {
-            get { return new Vector3(radius, radius, radius); }
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+                return new Vector3(r, r, r);
+            }
         }
     }
 
