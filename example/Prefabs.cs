@@ -73,6 +73,7 @@ public static class Prefabs
         foreach (ShotPoint p in tt.shotPoints)
         {
             p.shotLight.lightOnAwake = false;
+            p.shotLight.GetComponent<Light>().enabled = false;
             Object.DestroyImmediate(p.shotLight.GetComponent<AutoDestruct>());
         }
         GameObject explosion = Effect("Explosion", t, 1);

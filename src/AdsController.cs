@@ -134,6 +134,9 @@ public class AdsController : MonoBehaviour {
 
 	public void LoadInterstitial ( string id ) {
 		if ( adsEnabled ) {
+			if ( aac.InterstisialUnitId != id ) {
+				aac.SetInterstisialsUnitID( id );
+			}
 			aac.LoadInterstitialAd();
 			// Marks the ad as loading so ShowInterstitial waits for it instead of starting another
 			// request.

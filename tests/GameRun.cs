@@ -41,7 +41,7 @@ public class GameRun
 
     public object Call(string type, string method, params object[] args)
     {
-        return Capture(() => Type(type).GetMethod(method).Invoke(null, args));
+        return Capture(() => Type(type).GetMethods().First(m => m.Name == method && m.GetParameters().Length == args.Length).Invoke(null, args));
     }
 
     public object Get(string type, string member)
@@ -74,6 +74,18 @@ public class GameRun
             shown = Do("tap " + e.Groups[1].Value + " " + e.Groups[2].Value, "frames 45", "show");
         }
         return shown;
+    }
+
+    /// <summary>Deals each active enemy a fatal hit, as a bullet would.</summary>
+    public string KillEnemies()
+    {
+        int from = Output.Length;
+        foreach (dynamic e in Named("EnemyTank(Clone)").Where(o => o.activeInHierarchy))
+        {
+            object tank = e.GetComponent(Type("TankAI"));
+            Capture(() => { ((dynamic)tank).TakeDamage(100f); return null; });
+        }
+        return Output.Substring(from);
     }
 
     public void Set(object target, string member, object value)

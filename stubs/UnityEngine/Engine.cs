@@ -134,9 +134,8 @@ namespace UnityEngine
             if (mb != null && mb.awoken)
                 mb.Send("OnDestroy");
             obj.destroyed = true;
-            var comp = obj as Component;
-            if (comp != null && !(comp is Transform))
-                comp.gameObject.components.Remove(comp);
+            if (obj is Component && !(obj is Transform))
+                ((Component)obj).gameObject.components.Remove((Component)obj);
         }
 
         internal static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map, List<GameObject> created)
