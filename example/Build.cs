@@ -44,21 +44,21 @@ public static class Build
     /// A button calling its handlers in turn, with a label showing the localized key when one is
     /// given.
     /// </summary>
-    public static GameObject Button(string name, GameObject parent, string key, MonoBehaviour target, string method, Object argument = null)
+    public static GameObject Button(string name, GameObject parent, string key, MonoBehaviour target, string method, params object[] arguments)
     {
         GameObject go = Obj(name, parent);
         go.Add<UIWidget>();
         if (key != null)
             Label<LocalizedUILabel>(name + "Label", go, "[" + key + "]");
-        return On(go, target, method, argument);
+        return On(go, target, method, arguments);
     }
 
-    public static GameObject On(GameObject button, MonoBehaviour target, string method, Object argument = null)
+    public static GameObject On(GameObject button, MonoBehaviour target, string method, params object[] arguments)
     {
         UIButton b = button.AddComponent<UIButton>();
         b.target = target;
         b.method = method;
-        b.argument = argument;
+        b.arguments = arguments;
         return button;
     }
 

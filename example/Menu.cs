@@ -22,6 +22,11 @@ public static class MenuScene
         new object[] { "remove_ads", 2000, 0, false },
     };
 
+    public static int Price(string id)
+    {
+        return (int)items.First(i => (string)i[0] == id)[1];
+    }
+
     /// <summary>
     /// Player, ads, billing and analytics; a second copy in a later scene removes itself. The ads
     /// wake before the Player, which turns them off for a player who removed them.

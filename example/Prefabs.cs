@@ -7,7 +7,7 @@ using static Build;
 /// </summary>
 public static class Prefabs
 {
-    public static GameObject[] Tanks;
+    public static GameObject[] Tanks, Models;
     public static GameObject Enemy, PlayerBullet, EnemyBullet, Cluster, HealthDrop, GoldDrop, Spawn, HealthIcon;
     static GameObject holder;
 
@@ -125,6 +125,15 @@ public static class Prefabs
             PlayerTank("HeavyTank", 5, 800, 2, 0).gameObject,
             PlayerTank("Devastator", 6, 900, 2, 0.1f).gameObject,
         };
+        Models = Many(4, i =>
+        {
+            GameObject model = Obj(Tanks[i].name, holder);
+            GameObject meshes = Obj("Meshes", model);
+            meshes.Add<CombineChildren>();
+            Obj("Body", meshes).Add<Renderer>();
+            Obj("Tower", meshes).Add<Renderer>();
+            return model;
+        });
         Tanks[1].GetComponent<TankPlayer>().PU_Speed = true;
         Tanks[3].GetComponent<TankPlayer>().PU_Reflection = true;
         TankAI enemy = Tank<TankAI>("EnemyTank", EnemyBullet, 1, 0);

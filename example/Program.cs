@@ -18,6 +18,7 @@ public static class Host
                 int m = mode, l = level;
                 Engine.AddScene("1_" + m + "_" + l.ToString("000"), () => LevelScene.Build(m, l));
             }
+        Engine.AddScene("Garage", GarageScene.Build);
         Engine.Load(0);
     }
 
@@ -43,6 +44,11 @@ public static class Host
                     Engine.Frame();
                 break;
             case "click":
+                if (w[1] == "banner")
+                {
+                    AndroidAdMobController.instance.ClickBanner();
+                    break;
+                }
                 GameObject button = Active<UIButton>().FirstOrDefault(b => b.name == w[1]);
                 if (button == null)
                     Console.WriteLine("Error: no active button " + w[1]);
@@ -104,6 +110,11 @@ public static class Host
                 Vector3 s = c.gameCamera.WorldToScreenPoint(e.transform.position);
                 Console.WriteLine("enemy hp " + e.hpCur + " at " + e.transform.position + " screen " + (int)s.x + " " + (int)s.y);
             }
+        }
+        foreach (TankRenderer preview in Engine.Objects.Select(o => o.GetComponent<TankRenderer>()).Where(r => r))
+        {
+            Renderer[] parts = preview.GetComponentsInChildren<Renderer>();
+            Console.WriteLine("preview: " + preview.name + " " + parts.Count(r => r.enabled) + "/" + parts.Length + " parts shown");
         }
         Console.WriteLine("gold: " + Player.Gold + "; tank: " + Player.SelectedTankId);
         foreach (GameObject o in Active<UILabel>())

@@ -24,6 +24,9 @@ public class AdsController : MonoBehaviour {
     public delegate void interstitialAppLefted();
     public event interstitialClosed OnInterstitialAppLefted;
 
+    public delegate void bannerAppLefted();
+    public event bannerAppLefted OnBannerAppLefted;
+
 	private bool adsEnabled;
 	private bool iBannerIsLoaded;
 	public bool IBannerIsLoaded {
@@ -68,6 +71,10 @@ public class AdsController : MonoBehaviour {
         if (OnInterstitialAppLefted != null) OnInterstitialAppLefted();
     }
 
+    void OnBannerLeftApplication() {
+        if (OnBannerAppLefted != null) OnBannerAppLefted();
+    }
+
 
 	//*************
 	// ADMOB ADS
@@ -92,6 +99,7 @@ public class AdsController : MonoBehaviour {
 			aac.addEventListener("on_interstitial_ad_opened",              OnInterstitialOpen  );
 			aac.addEventListener("on_interstitial_ad_closed",              OnInterstitialClose );
 			aac.addEventListener("on_interstitial_ad_left_application",    OnInterstitialLeftApplication);
+			aac.addEventListener("on_banner_ad_left_application",          OnBannerLeftApplication);
 			
 		}
 	}

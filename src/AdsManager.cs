@@ -105,6 +105,10 @@ public class AdsManager : MonoBehaviour {
 	private void adsController_OnInterstitialLoaded () {
 		
 	}
+
+	private void adsController_OnBannerAppLefted () {
+		if ( OnBannerClick != null ) OnBannerClick();
+	}
 	
 	/// <summary>
 	/// Game and Loading hide the banner. Lost and Win show their banner and preload the matching
@@ -176,6 +180,7 @@ public class AdsManager : MonoBehaviour {
 				adsController.OnInterstitialOpened		  += new AdsController.interstitialOpened( adsController_OnInterstitialOpened );
 				adsController.OnInterstitialClosed 	  += new AdsController.interstitialClosed( adsController_OnInterstitialClosed );
 				adsController.OnInterstitialAppLefted     += new AdsController.interstitialClosed( adsController_OnInterstitialAppLefted );
+				adsController.OnBannerAppLefted           += new AdsController.bannerAppLefted( adsController_OnBannerAppLefted );
 				
 			}
 		} else {
@@ -199,6 +204,20 @@ public class AdsManager : MonoBehaviour {
 		}
 	}
 	
+	/// <summary>
+	/// While the timer setting is on, an interstitial is shown each time interstitialTime seconds
+	/// have passed.
+	/// </summary>
+	void Update () {
+		if ( showInterstitialOnTimer ) {
+			timer += Time.unscaledDeltaTime;
+			if ( timer >= interstitialTime ) {
+				timer = 0f;
+				ShowInterstitial();
+			}
+		}
+	}
+
 	/// <summary>
 	/// This object survives scene loads, so it subscribes to each new scene's game menu here.
 	/// </summary>

@@ -78,6 +78,15 @@ public class NShop : NMenu {
 
     void CheckItems()
     {
+        for (int i = 0; i < tanksPrefabs.Length; i++)
+        {
+            ShopItem item = new ShopItem();
+            item.id = tanksPrefabs[i].name;
+            item.prefab = tanksPrefabs[i];
+            item.widget = tankDataWidgets[i];
+            item.unlocked = PlayerPrefsPlus.GetBool(item.id);
+            items.Add(item.id, item);
+        }
     }
 
     void ShowItemsList()

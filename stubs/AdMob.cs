@@ -124,6 +124,21 @@ public class AndroidAdMobController : MonoBehaviour
             Debug.Log("Ads: banner " + id + " destroyed");
     }
 
+    /// <summary>
+    /// The user taps a shown banner: the ad opens outside the game, reported on the next frame.
+    /// </summary>
+    public void ClickBanner()
+    {
+        foreach (GoogleMobileAdBanner banner in banners.Values)
+            if (banner.visible)
+            {
+                Debug.Log("Ads: banner " + banner.id + " (" + banner.unitId + ") clicked");
+                Reply("on_banner_ad_left_application", 1);
+                return;
+            }
+        Debug.Log("Ads: no banner shown");
+    }
+
     void Reply(string eventName, int frames)
     {
         replies.Add(new KeyValuePair<int, string>(Time.frameCount + frames, eventName));

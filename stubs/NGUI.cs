@@ -36,21 +36,21 @@ public class UISprite : UIWidget
 }
 
 /// <summary>
-/// Calls a method by name on its target, as NGUI's event delegates do, with an argument when the
-/// method takes one.
+/// Calls a method by name on its target, as NGUI's event delegates do, with the arguments when the
+/// method takes them.
 /// </summary>
 public class UIEventTarget : MonoBehaviour
 {
     public MonoBehaviour target;
     public string method;
-    public Object argument;
+    public object[] arguments;
 
     protected void Notify()
     {
         if (!target)
             return;
         MethodInfo m = target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-        m.Invoke(target, m.GetParameters().Length == 1 ? new object[] { argument } : null);
+        m.Invoke(target, m.GetParameters().Length > 0 ? arguments : null);
     }
 }
 

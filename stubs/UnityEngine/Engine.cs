@@ -50,8 +50,8 @@ namespace UnityEngine
 
         /// <summary>
         /// Destroys every object not kept with DontDestroyOnLoad, builds the scene with Awake held
-        /// back, then wakes the new objects in creation order and tells every behaviour the level
-        /// was loaded.
+        /// back, then wakes the new objects in creation order, tells every behaviour the level was
+        /// loaded and removes what was destroyed meanwhile (a duplicate service) before any Start.
         /// </summary>
         public static void Load(int index)
         {
@@ -75,6 +75,7 @@ namespace UnityEngine
                 if (!go.destroyed && go.activeInHierarchy)
                     Wake(go, false);
             Call("OnLevelWasLoaded", index, false);
+            Flush();
         }
 
         internal static Transform RootOf(Object o)
@@ -299,6 +300,13 @@ namespace UnityEngine
                     a.Tick(Time.unscaledDeltaTime);
             Call("LateUpdate");
             Input.EndFrame();
+            Flush();
+            if (pendingLevel >= 0)
+                Load(pendingLevel);
+        }
+
+        static void Flush()
+        {
             while (destroyQueue.Count > 0)
             {
                 Object[] queue = destroyQueue.ToArray();
@@ -306,8 +314,6 @@ namespace UnityEngine
                 foreach (Object o in queue)
                     DestroyNow(o);
             }
-            if (pendingLevel >= 0)
-                Load(pendingLevel);
         }
 
         static int nextFinger;
