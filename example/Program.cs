@@ -11,6 +11,7 @@ public static class Host
 {
     public static void Start()
     {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Engine.AddScene("Menu", MenuScene.Build);
         for (int mode = 1; mode <= 2; mode++)
             for (int level = 1; level <= (mode == 1 ? 50 : 10); level++)

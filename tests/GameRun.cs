@@ -30,6 +30,7 @@ public class GameRun
     {
         File.WriteAllLines(Prefs, prefs);
         Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Prefs);
+        Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
         var context = new Context();
         assemblies = new[] { "Example", "Game", "Stubs" }.Select(n => context.LoadFromAssemblyName(new AssemblyName(n))).ToArray();
     }

@@ -72,15 +72,8 @@ public class MenuTests
     [InlineData("en_US.UTF-8", "label CampaignLabel: Campaign")]
     public void LabelsShowTheBuildLanguageOnADeviceOfThatLanguageElseEnglish(string lang, string label)
     {
-        string old = Environment.GetEnvironmentVariable("LANG");
+        var game = new GameRun();
         Environment.SetEnvironmentVariable("LANG", lang);
-        try
-        {
-            Assert.Contains(label, new GameRun().Start().Do("frames 1", "show"));
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("LANG", old);
-        }
+        Assert.Contains(label, game.Start().Do("frames 1", "show"));
     }
 }
