@@ -40,21 +40,6 @@ namespace UnityEngine
             get { return parentTransform == null ? this : parentTransform.root; }
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
-        public Transform Find(string name)
-        {
-            return children.Find(c => c.name == name);
-        }
-
         internal void SetParentRaw(Transform p)
         {
             if (parentTransform != null)

@@ -372,9 +372,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None,
-        Escape,
-        Space,
-        Return
+        Escape
     }
 
     public static class Input
@@ -506,11 +504,6 @@ namespace UnityEngine
             Console.WriteLine(message);
         }
 
-        public static void LogWarning(object message)
-        {
-            Console.WriteLine("Warning: " + message);
-        }
-
         public static void LogError(object message)
         {
             Console.WriteLine("Error: " + message);
@@ -613,11 +606,6 @@ namespace UnityEngine
         {
             Values[key] = value;
             File.WriteAllLines(FilePath, values.Select(p => p.Key + "\t" + p.Value));
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Values.ContainsKey(key);
         }
 
         public static int GetInt(string key, int defaultValue = 0)

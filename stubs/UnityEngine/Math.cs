@@ -126,10 +126,6 @@ namespace UnityEngine
                 float az = (float)Math.Atan2(m10, m11);
                 return new Vector3(Mathf.Repeat(ax * Mathf.Rad2Deg, 360), Mathf.Repeat(ay * Mathf.Rad2Deg, 360), Mathf.Repeat(az * Mathf.Rad2Deg, 360));
             }
-            set
-            {
-                this = Euler(value);
-            }
         }
 
         public static Quaternion LookRotation(Vector3 forward)
@@ -239,11 +235,6 @@ namespace UnityEngine
             set { random = new System.Random(value); }
         }
 
-        public static float value
-        {
-            get { return (float)random.NextDouble(); }
-        }
-
         public static float Range(float min, float max)
         {
             return min + (float)random.NextDouble() * (max - min);
@@ -265,10 +256,6 @@ namespace UnityEngine
             this.g = g;
             this.b = b;
             this.a = a;
-        }
-
-        public Color(float r, float g, float b) : this(r, g, b, 1f)
-        {
         }
 
         public static Color white { get { return new Color(1, 1, 1, 1); } }
