@@ -144,7 +144,6 @@ namespace UnityEngine
             var copy = new GameObject(source.name);
             copy.active = source.activeSelf;
             copy.layer = source.layer;
-            copy.tag = source.tag;
             created.Add(copy);
             map[source] = copy;
             Transform s = source.transform, t = copy.transform;

@@ -135,7 +135,6 @@ namespace UnityEngine
         internal bool kept;
         internal bool active = true;
         public int layer;
-        public string tag = "Untagged";
 
         public GameObject() : this("New Game Object")
         {
@@ -236,11 +235,6 @@ namespace UnityEngine
             return components.OfType<T>().Where(c => !c.destroyed).ToArray();
         }
 
-        public T GetComponentInChildren<T>() where T : Component
-        {
-            return GetComponentsInChildren<T>().FirstOrDefault();
-        }
-
         public T[] GetComponentsInChildren<T>() where T : Component
         {
             return GetComponentsInChildren<T>(false);
@@ -292,11 +286,8 @@ namespace UnityEngine
             set { owner.name = value; }
         }
 
-        public string tag { get { return owner.tag; } }
-
         public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public T GetComponentInChildren<T>() where T : Component { return owner.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() where T : Component { return owner.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component { return owner.GetComponentsInChildren<T>(includeInactive); }
 
