@@ -190,7 +190,7 @@ public class AdsManager : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		if ( useAdMob ) {
+		if ( adsEnabled && useAdMob ) {
 			// Init inside is guarded by IsInited, so repeating it after Awake adds no second set
 			// of listeners.
 			EnableAdMob();

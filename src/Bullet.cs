@@ -84,7 +84,8 @@ public class Bullet : MonoBehaviour
         {
             Transform root = col.transform.root;
             Tank tank = root.GetComponent<Tank>();
-            if (tank)
+            // A tank already at 0 was killed earlier in this step and takes no more damage.
+            if (tank && tank.hpCur > 0)
             {
                 bool takeDamage = false;
                 if (tank.reflection > 0f)

@@ -194,8 +194,8 @@ public class NMainMenu : NMenu
         HideAll();
 
         SetActive(dailyBonusWidget, true);
-        // Each bonus unit is shown as 20 gold, so 3 gives "60".
-        dailyBonusGoldLabel.text = (Player.dailyBonus * 20).ToString();
+        // Each bonus unit is shown as 20 gold, capped at 5 as Player pays it, so 3 gives "60".
+        dailyBonusGoldLabel.text = (Mathf.Min(Player.dailyBonus, 5) * 20).ToString();
     }
 
     /// <summary>

@@ -36,9 +36,6 @@ public class Tank : MonoBehaviour
         rbody = rigidbody;
 
         hpCur = hpMax;
-
-        // Force is scaled by mass so maxSpeed yields similar acceleration for tanks of any weight.
-        mv = maxSpeed * rbody.mass;
     }
 
     protected virtual void Start()
@@ -108,6 +105,9 @@ public class Tank : MonoBehaviour
     void Move()
     {
         //move
+        // Force is scaled by mass so maxSpeed yields similar acceleration for tanks of any weight.
+        // It is read each step, so a speed raised after Awake takes effect.
+        mv = maxSpeed * rbody.mass;
         rbody.AddForce(moveDirection * mv * ds.fdTime,ForceMode.Force);
     }
 }

@@ -30,16 +30,20 @@ public class LevelTests
     }
 
     [Fact]
-    public void TheJoystickDrivesAndTurnsTheTankUntilAWallStopsIt()
+    public void TheJoystickDrivesAndTurnsTheTankUntilAWallStopsItFasterWithThePowerUp()
     {
         var game = new GameRun().Start();
         string shown = game.Do("seed 3", "load 1_1_001", "frames 2", "touch 170 100", "frames 60", "show");
-        Assert.True(Number(shown, @"player: hp \S+ at \(([-\d.]+)") > 1);
+        float plain = Number(shown, @"player: hp \S+ at \(([-\d.]+)");
+        Assert.True(plain > 1);
         Assert.Contains("facing 90", shown);
         shown = game.Do("frames 300", "show");
         Assert.InRange(Number(shown, @"player: hp \S+ at \(([-\d.]+)"), 13, 13.8f);
         shown = game.Do("release", "touch 100 30", "frames 30", "show");
         Assert.Contains("facing 180", shown);
+
+        float fast = Number(new GameRun("PU_Speed\t1").Start().Do("seed 3", "load 1_1_001", "frames 2", "touch 170 100", "frames 60", "show"), @"player: hp \S+ at \(([-\d.]+)");
+        Assert.True(fast > plain * 1.1f);
     }
 
     [Fact]

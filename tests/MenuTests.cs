@@ -33,17 +33,17 @@ public class MenuTests
     }
 
     [Fact]
-    public void TheDailyBonusPaysTheStreakAfterAPlayedLevelAndStartsAgainAfterAGap()
+    public void TheDailyBonusShowsAndPaysTheStreakCappedAt5DaysAfterAPlayedLevelAndStartsAgainAfterAGap()
     {
-        var game = new GameRun("Bonus\t2\n" + Day(1)).Start();
+        var game = new GameRun("Bonus\t6\n" + Day(1)).Start();
         game.Set(game.Get("Player", "Instance"), "levelsCount", 1);
         string shown = game.Do("load Menu", "frames 1", "show");
         Assert.Contains("menu: DailyBonus", shown);
-        Assert.Contains("label BonusGold: 60", shown);
+        Assert.Contains("label BonusGold: 100", shown);
         shown = game.Do("click Claim", "frames 1", "show");
         Assert.Contains("menu: LevelsType", shown);
-        Assert.Contains("gold: 160", shown);
-        Assert.Equal("3", game.Pref("Bonus"));
+        Assert.Contains("gold: 200", shown);
+        Assert.Equal("7", game.Pref("Bonus"));
 
         game = new GameRun("Bonus\t9\n" + Day(3)).Start();
         game.Set(game.Get("Player", "Instance"), "levelsCount", 1);

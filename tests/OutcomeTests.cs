@@ -74,15 +74,16 @@ public class OutcomeTests
     [Fact]
     public void KillingEveryEnemyWinsShowsTheResultInStagesAndPaysStarsAndGold()
     {
-        var game = new GameRun("SelectedTank\tDevastator", "PU_Health\t1", "1_1_2\t3").Start();
-        game.Do("seed 7", "load 1_1_001", "frames 30");
-        string shown = game.ShootUntil(s => s.Contains("kills: 2/2"), 60);
-        Assert.Contains("game: Win", shown);
+        var game = new GameRun("SelectedTank\tHeavyTank", "PU_Health\t1", "1_1_2\t3").Start();
+        game.Do("seed 10", "load 1_1_001", "frames 30");
+        string shown = game.ShootUntil(s => s.Contains("game: Win"), 60);
+        Assert.Contains("kills: 2/2", shown);
         Assert.DoesNotContain("AccuracyBonusLabel", shown);
         Assert.DoesNotContain("WinLabel", shown);
         shown = game.Do("frames 180", "show");
         Assert.Contains("label AccuracyBonusLabel: Accuracy bonus 0", shown);
         Assert.Contains("label WinLabel: Victory!", shown);
+        Assert.Contains("label KillsLabel: Kills 2", shown);
         Assert.Contains("buttons: Menu, Restart, Next", shown);
         Assert.Contains("gold: 110", shown);
         Assert.Equal("2", game.Pref("1_1_1"));

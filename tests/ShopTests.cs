@@ -100,7 +100,8 @@ public class ShopTests
 
         game = new GameRun("remove_ads\t1").Start();
         shown = game.Do("frames 3", "key escape", "frames 1");
-        Assert.DoesNotContain("interstitial", shown);
+        Assert.DoesNotContain("interstitial", game.Output);
+        Assert.DoesNotContain("banner", game.Output);
         Assert.Contains("Application: quit", shown);
     }
 }
