@@ -94,7 +94,7 @@ public static class Prefabs
         t.hpMax = hp;
         t.maxSpeed = speed;
         t.shotDelay = 0.3f;
-        t.cooldownTime = 3;
+        t.cooldownTime = 1.5f;
         t.cooldownInc = 1;
         return t;
     }

@@ -54,8 +54,7 @@ public static class Host
                 if (button == null)
                     Console.WriteLine("Error: no active button " + w[1]);
                 else
-                    foreach (UIButton b in button.GetComponents<UIButton>())
-                        b.Click();
+                    button.GetComponent<UIButton>().Click();
                 break;
             case "slide":
                 GameObject slider = Active<UISlider>().FirstOrDefault(b => b.name == w[1]);
@@ -77,6 +76,9 @@ public static class Host
             case "load":
                 Application.LoadLevel(w[1]);
                 Engine.Frame();
+                break;
+            case "fps":
+                Engine.frameLength = 1f / Number(w[1]);
                 break;
             case "seed":
                 UnityEngine.Random.seed = int.Parse(w[1]);
@@ -111,7 +113,14 @@ public static class Host
                 Vector3 s = c.gameCamera.WorldToScreenPoint(e.transform.position);
                 Console.WriteLine("enemy hp " + e.hpCur + " at " + e.transform.position + " screen " + (int)s.x + " " + (int)s.y);
             }
+            foreach (GameObject o in Active<DropController>())
+                Console.WriteLine("drop " + o.name + " at " + o.transform.position + (o.GetComponent<DropController>().renderers.Any(r => r.enabled) ? " shown" : " hidden"));
+            foreach (GameObject o in Active<Light>())
+                Console.WriteLine("light " + o.name + (o.light.enabled ? " on" : " off") + " intensity " + o.light.intensity.ToString("0.##"));
         }
+        if (NShop.Instance)
+            foreach (GameObject tank in NShop.Instance.tanksPrefabs)
+                Console.WriteLine("tank " + tank.name + (NShop.Instance.GetItemStatus(tank.name) ? ": owned" : ": locked"));
         foreach (TankRenderer preview in Engine.Objects.Select(o => o.GetComponent<TankRenderer>()).Where(r => r))
         {
             Renderer[] parts = preview.GetComponentsInChildren<Renderer>();

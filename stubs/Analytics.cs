@@ -1,5 +1,5 @@
 // Stand-in for the Google Universal Analytics client (Analytics, GoogleUniversalAnalytics): a small
-// working replacement that builds each hit from its fields and records it, one output line a hit,
+// working replacement that builds each hit from its fields and writes it as one output line,
 // sending nothing over the network.
 using System.Collections.Generic;
 using System.Linq;
@@ -26,13 +26,10 @@ public class GoogleUniversalAnalytics
 {
     public enum HitType
     {
-        Pageview,
-        Screenview,
         Event
     }
 
     List<KeyValuePair<string, string>> hit;
-    public readonly List<string> sent = new List<string>();
 
     void Add(string field, object value)
     {
@@ -55,7 +52,6 @@ public class GoogleUniversalAnalytics
     public void sendHit()
     {
         string line = string.Join(" ", hit.Select(p => p.Key + "=" + p.Value));
-        sent.Add(line);
         Debug.Log("Analytics: " + line);
     }
 }

@@ -76,15 +76,16 @@ public class UISlider : UIEventTarget
 }
 
 /// <summary>
-/// Calls its handler when clicked while active and enabled.
+/// A click on a button that is active and enabled runs every handler on it, each one even when an
+/// earlier one hid the button: the check is made once a click.
 /// </summary>
 public class UIButton : UIEventTarget
 {
-    public bool Click()
+    public void Click()
     {
         if (!enabled || !gameObject.activeInHierarchy)
-            return false;
-        Notify();
-        return true;
+            return;
+        foreach (UIButton handler in gameObject.GetComponents<UIButton>())
+            handler.Notify();
     }
 }

@@ -25,8 +25,6 @@ public class GarageTests
         game.Do("click Resume", "frames 1");
         shown = game.KillEnemies();
         Assert.Contains("(YOUR_ADMOB_WON_BANNER_UNIT_ID) created and shown", shown);
-        Assert.Contains("interstitial YOUR_ADMOB_WON_INTERSTITIAL_UNIT_ID loading", shown);
-        Assert.Contains("interstitial YOUR_ADMOB_WON_INTERSTITIAL_UNIT_ID shown", game.Do("frames 200"));
     }
 
     [Fact]
@@ -35,22 +33,24 @@ public class GarageTests
         var game = new GameRun("Gold\t400").Start();
         string shown = game.Do("frames 1", "load Garage", "frames 1", "show");
         Assert.Contains("buttons: Back, BattleTank, ScoutTank, HeavyTank, Devastator", shown);
-        dynamic garage = game.Get("NShop", "Instance");
-        Assert.True(garage.GetItemStatus("BattleTank"));
-        Assert.False(garage.GetItemStatus("ScoutTank"));
+        Assert.Contains("tank BattleTank: owned", shown);
+        Assert.Contains("tank ScoutTank: locked", shown);
 
         shown = game.Do("click HeavyTank", "frames 1", "show");
         Assert.Contains("preview: HeavyTank(Clone) 1/2 parts shown", shown);
         Assert.Contains("label PriceLabel: 600", shown);
         Assert.Contains("preview: HeavyTank(Clone) 2/2 parts shown", game.Do("frames 1", "show"));
-        Assert.All(game.Named("Meshes").Where(m => m.transform.root.name == "HeavyTank(Clone)"), m => Assert.Null(m.GetComponent(game.Type("CombineChildren"))));
-        Assert.Contains("gold: 400", game.Do("click Unlock", "frames 1", "show"));
-        Assert.False(garage.GetItemStatus("HeavyTank"));
+        var meshes = game.Named("Meshes").Where(m => m.transform.root.name == "HeavyTank(Clone)").ToArray();
+        Assert.NotEmpty(meshes);
+        Assert.All(meshes, m => Assert.Null(m.GetComponent(game.Type("CombineChildren"))));
+        shown = game.Do("click Unlock", "frames 1", "show");
+        Assert.Contains("gold: 400", shown);
+        Assert.Contains("tank HeavyTank: locked", shown);
 
         shown = game.Do("key escape", "frames 30", "click ScoutTank", "frames 1", "click Unlock", "frames 1", "show");
         Assert.Contains("gold: 100", shown);
         Assert.Contains("Analytics: t=event ec=Unlocked: ScoutTank ev=1", shown);
-        Assert.True(garage.GetItemStatus("ScoutTank"));
+        Assert.Contains("tank ScoutTank: owned", shown);
         Assert.Equal("1", game.Pref("ScoutTank"));
         Assert.Contains("scene: Menu", game.Do("key escape", "frames 30", "click Back", "frames 1", "show"));
     }

@@ -46,8 +46,17 @@ public class LevelTests
         Assert.True(fast > plain * 1.1f);
     }
 
+    /// <summary>Taps 5 times, a third of a second apart, and counts the shots fired.</summary>
+    static int QuickShots(GameRun game)
+    {
+        int before = (int)Number(game.Do("show"), @"shots: (\d+)");
+        for (int i = 0; i < 5; i++)
+            game.Do("tap 400 240", "frames 20");
+        return (int)Number(game.Do("show"), @"shots: (\d+)") - before;
+    }
+
     [Fact]
-    public void ATapFiresWhereItHitsSomethingUntilTheBarrelIsHot()
+    public void ATapFiresWhereItHitsSomethingUntilTheBarrelIsHotLaterWithTheFirePowerUp()
     {
         var game = new GameRun().Start();
         game.Do("seed 4", "load 1_1_001", "frames 30");
@@ -57,11 +66,16 @@ public class LevelTests
         Assert.Contains("BattleTank(Clone) plays shot", game.Output);
 
         game.Do("frames 120");
-        int before = (int)Number(game.Do("show"), @"shots: (\d+)");
-        for (int i = 0; i < 8; i++)
-            game.Do("tap 400 240", "frames 20");
-        int shots = (int)Number(game.Do("show"), @"shots: (\d+)") - before;
-        Assert.InRange(shots, 3, 5);
+        int shots = QuickShots(game);
+        Assert.Equal(2, shots);
+        var fire = new GameRun("PU_Fire\t1").Start();
+        fire.Do("load 1_1_001", "frames 30");
+        Assert.True(QuickShots(fire) > shots);
+
+        shown = new GameRun().Start().Do("load 1_1_001", "frames 2", "touch 170 170", "frames 10", "release", "frames 20", "tap 488 308", "frames 60", "show");
+        Assert.Contains("facing 45", shown);
+        Assert.Contains("player: hp 3/3", shown);
+        Assert.Contains("shots: 1; hits: 0", shown);
     }
 
     [Fact]
@@ -79,7 +93,11 @@ public class LevelTests
         var open = new GameRun().Start();
         open.Do("seed 6", "load 1_1_001", "frames 600");
         Assert.Contains("EnemyTank(Clone) plays shot", open.Output);
-        Assert.DoesNotContain("player: hp 3/3", open.Do("show"));
+        string shown = open.Do("show");
+        Assert.DoesNotContain("player: hp 3/3", shown);
+        var heights = Regex.Matches(shown, @" at \([-\d.]+, ([-\d.]+)");
+        Assert.NotEmpty(heights);
+        Assert.All(heights, m => Assert.Equal("0.50", m.Groups[1].Value));
 
         var hidden = new GameRun().Start();
         hidden.Do("seed 6", "load 1_1_001", "frames 1");

@@ -135,7 +135,7 @@ public class OutcomeTests
         Assert.Contains("game: Pause; shop: Hidden; time scale: 0", shown);
         Assert.Contains("label PauseLabel: Pause", shown);
         Assert.Contains("buttons: PlayBack, Resume, PauseMenu, PauseRestart", shown.Replace("Resume, PlayBack", "PlayBack, Resume"));
-        Assert.Contains("at (0.00, 0.50, -6.00)", shown);
+        Assert.Contains("at (0.00, 0.50, -6.00) facing 0", shown);
         Assert.Contains("game: Game; shop: Hidden; time scale: 1", game.Do("release", "click Resume", "frames 1", "show"));
         Assert.Contains("game: Pause", game.Do("key escape", "frames 30", "show"));
         Assert.Contains("game: Game", game.Do("key escape", "frames 1", "show"));
@@ -185,8 +185,9 @@ public class OutcomeTests
         Assert.DoesNotContain(game.Named("Explosion"), e => e.transform.parent == null && e.activeInHierarchy);
 
         game = new GameRun().Start();
-        game.Type("UnityEngine.Engine").GetField("frameLength").SetValue(null, 1 / 30f);
-        Assert.Contains("BattleTank(Clone) plays shot", game.Do("seed 8", "load 1_1_001", "frames 200", "tap 400 300", "frames 3"));
-        Assert.False((bool)game.Named("Flash").First(f => f.activeInHierarchy).light.enabled);
+        Assert.Contains("BattleTank(Clone) plays shot", game.Do("fps 30", "seed 8", "load 1_1_001", "frames 200", "tap 400 300", "frames 3"));
+        string shown = game.Do("show");
+        Assert.Contains("light Flash off", shown);
+        Assert.DoesNotContain(" on intensity", shown);
     }
 }

@@ -84,8 +84,9 @@ public class ShopTests
     }
 
     [Fact]
-    public void EscapeStepsBackThenQuitsAfterTheClosingInterstitial()
+    public void BackAndEscapeStepBackThenEscapeQuitsAfterTheClosingInterstitial()
     {
+        Assert.Contains("buttons: Level1", InShop().Do("click Back", "frames 2", "show"));
         var game = InShop();
         game.Do("click PU_Health", "frames 1");
         Assert.Contains("shop: Shop", game.Do("key escape", "frames 30", "show"));

@@ -385,16 +385,6 @@ namespace UnityEngine
             get { return list.ToArray(); }
         }
 
-        public static int touchCount
-        {
-            get { return list.Count; }
-        }
-
-        public static Touch GetTouch(int index)
-        {
-            return list[index];
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return keysDown.Contains(key);

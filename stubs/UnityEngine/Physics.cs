@@ -1,6 +1,7 @@
-// Stand-in for the Unity 4 engine (UnityEngine): rigidbodies, box and sphere colliders as axis-aligned
-// boxes, contacts with their messages, and ray casts. A plain replacement of the physics engine,
-// written from what the game's scripts call: no gravity, no rotation from contacts.
+// Stand-in for the Unity 4 engine (UnityEngine): rigidbodies, box and sphere colliders, contacts with
+// their messages, and ray casts. A plain replacement of the physics engine, written from what the
+// game's scripts call, for a flat game: contacts push on the ground only, with no gravity and no
+// rotation from contacts; ray casts test each collider's world-axis box.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,6 +34,8 @@ namespace UnityEngine
         internal void Integrate(float dt)
         {
             velocity += force / mass * dt;
+            // The game is flat: a body keeps its height.
+            velocity.y = 0;
             force = Vector3.zero;
             velocity *= Mathf.Clamp01(1 - drag * dt);
             transform.position += velocity * dt;
@@ -61,14 +64,59 @@ namespace UnityEngine
             get { return Vector3.zero; }
         }
 
+        internal Vector3 Centre
+        {
+            get { return transform.TransformPoint(center); }
+        }
+
         internal Vector3 Min
         {
-            get { return transform.TransformPoint(center) - Extents; }
+            get { return Centre - Extents; }
         }
 
         internal Vector3 Max
         {
-            get { return transform.TransformPoint(center) + Extents; }
+            get { return Centre + Extents; }
+        }
+
+        Vector3 Half
+        {
+            get { return Vector3.Scale(HalfSize, transform.lossyScale); }
+        }
+
+        internal virtual float Height
+        {
+            get { return Math.Abs(Half.y); }
+        }
+
+        /// <summary>
+        /// The box's own axes, which a contact test tries as directions to part along.
+        /// </summary>
+        internal virtual Vector3[] Axes
+        {
+            get { return new[] { transform.rotation * Vector3.right, transform.rotation * Vector3.forward }; }
+        }
+
+        /// <summary>
+        /// Half the length of the collider's shadow on the unit axis n.
+        /// </summary>
+        internal virtual float Reach(Vector3 n)
+        {
+            Vector3 h = Half;
+            Quaternion r = transform.rotation;
+            return Math.Abs(h.x * Vector3.Dot(r * Vector3.right, n)) + Math.Abs(h.y * Vector3.Dot(r * Vector3.up, n)) + Math.Abs(h.z * Vector3.Dot(r * Vector3.forward, n));
+        }
+
+        /// <summary>
+        /// The point of the box nearest to p, found in the box's own frame.
+        /// </summary>
+        internal virtual Vector3 Closest(Vector3 p)
+        {
+            Vector3 h = Half;
+            Quaternion r = transform.rotation;
+            Vector3 l = Quaternion.Inverse(r) * (p - Centre);
+            l = new Vector3(Mathf.Clamp(l.x, -Math.Abs(h.x), Math.Abs(h.x)), Mathf.Clamp(l.y, -Math.Abs(h.y), Math.Abs(h.y)), Mathf.Clamp(l.z, -Math.Abs(h.z), Math.Abs(h.z)));
+            return Centre + r * l;
         }
 
         /// <summary>
@@ -105,14 +153,38 @@ namespace UnityEngine
     {
         public float radius = 0.5f;
 
-        internal override Vector3 Extents
+        float Radius
         {
             get
             {
                 Vector3 s = transform.lossyScale;
-                float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-                return new Vector3(r, r, r);
+                return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
             }
+        }
+
+        internal override Vector3 Extents
+        {
+            get { return new Vector3(Radius, Radius, Radius); }
+        }
+
+        internal override float Height
+        {
+            get { return Radius; }
+        }
+
+        internal override Vector3[] Axes
+        {
+            get { return new Vector3[0]; }
+        }
+
+        internal override float Reach(Vector3 n)
+        {
+            return Radius;
+        }
+
+        internal override Vector3 Closest(Vector3 p)
+        {
+            return Centre;
         }
     }
 
@@ -170,8 +242,59 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Moves the bodies, then pushes each body out of what it overlaps and bounces its velocity
-        /// off the contact; enter and exit messages go to both sides, triggers only report.
+        /// Whether a and b overlap, and then how far a must move on the ground, away from b, to part
+        /// from it: the least overlap along the boxes' axes and, for a sphere, the axis from the
+        /// other's nearest point to its centre.
+        /// </summary>
+        static bool Overlap(Collider a, Collider b, out Vector3 push)
+        {
+            push = Vector3.zero;
+            // Heights are taken upright, and bodies that only touch in height, as a tank does the
+            // ground, do not meet.
+            if (Math.Abs(a.Centre.y - b.Centre.y) > a.Height + b.Height - 0.001f)
+                return false;
+            var axes = a.Axes.Concat(b.Axes).ToList();
+            if (a is SphereCollider)
+                axes.Add(a.Centre - b.Closest(a.Centre));
+            if (b is SphereCollider)
+                axes.Add(a.Closest(b.Centre) - b.Centre);
+            Vector3 d = a.Centre - b.Centre;
+            float least = float.MaxValue;
+            foreach (Vector3 axis in axes)
+            {
+                Vector3 n = new Vector3(axis.x, 0, axis.z);
+                if (n.sqrMagnitude < 1e-9f)
+                    continue;
+                n = n.normalized;
+                float along = n.x * d.x + n.z * d.z;
+                float depth = a.Reach(n) + b.Reach(n) - Math.Abs(along);
+                if (depth <= 0)
+                    return false;
+                if (depth < least)
+                {
+                    least = depth;
+                    push = n * (along < 0 ? -depth : depth);
+                }
+            }
+            return least < float.MaxValue;
+        }
+
+        /// <summary>
+        /// Moves a body by its share of a push and bounces its velocity off the contact.
+        /// </summary>
+        static void Part(Rigidbody body, Vector3 push, float share)
+        {
+            body.transform.position += push * share;
+            Vector3 n = push.normalized;
+            float into = Vector3.Dot(body.velocity, n);
+            if (into < 0)
+                body.velocity -= n * (2 * into);
+        }
+
+        /// <summary>
+        /// Moves the bodies, then parts each pair that overlaps, sharing the push by mass, and
+        /// bounces their velocities off the contact; enter and exit messages go to both sides,
+        /// triggers only report.
         /// </summary>
         internal static void Step(float dt)
         {
@@ -185,20 +308,15 @@ namespace UnityEngine
                 }
             var now = new HashSet<Tuple<Collider, Collider>>();
             var events = new List<Action>();
-            foreach (Collider a in colliders)
+            for (int i = 0; i < colliders.Count; i++)
             {
-                Rigidbody body = a.attachedRigidbody;
-                if (!body)
-                    continue;
-                foreach (Collider b in colliders)
+                Collider a = colliders[i];
+                for (int j = i + 1; j < colliders.Count; j++)
                 {
-                    if (b == a || b.attachedRigidbody == body || !a.Live || !b.Live)
-                        continue;
-                    Vector3 amin = a.Min, amax = a.Max, bmin = b.Min, bmax = b.Max;
-                    float ox = Math.Min(amax.x, bmax.x) - Math.Max(amin.x, bmin.x);
-                    float oy = Math.Min(amax.y, bmax.y) - Math.Max(amin.y, bmin.y);
-                    float oz = Math.Min(amax.z, bmax.z) - Math.Max(amin.z, bmin.z);
-                    if (ox <= 0 || oy <= 0 || oz <= 0)
+                    Collider b = colliders[j];
+                    Rigidbody body = a.attachedRigidbody, other = b.attachedRigidbody;
+                    Vector3 push;
+                    if (!body && !other || body == other || !a.Live || !b.Live || !Overlap(a, b, out push))
                         continue;
                     var key = a.GetInstanceID() < b.GetInstanceID() ? Tuple.Create(a, b) : Tuple.Create(b, a);
                     if (now.Add(key) && !contacts.Contains(key))
@@ -209,21 +327,11 @@ namespace UnityEngine
                     }
                     if (a.isTrigger || b.isTrigger)
                         continue;
-                    Vector3 push = Vector3.zero, v = body.velocity;
-                    if (ox <= oy && ox <= oz)
-                        push.x = amin.x + amax.x < bmin.x + bmax.x ? -ox : ox;
-                    else if (oy <= oz)
-                        push.y = amin.y + amax.y < bmin.y + bmax.y ? -oy : oy;
-                    else
-                        push.z = amin.z + amax.z < bmin.z + bmax.z ? -oz : oz;
-                    body.transform.position += push;
-                    if (v.x * push.x < 0)
-                        v.x = -v.x;
-                    if (v.y * push.y < 0)
-                        v.y = -v.y;
-                    if (v.z * push.z < 0)
-                        v.z = -v.z;
-                    body.velocity = v;
+                    float share = !other ? 1 : !body ? 0 : other.mass / (body.mass + other.mass);
+                    if (body)
+                        Part(body, push, share);
+                    if (other)
+                        Part(other, -push, 1 - share);
                 }
             }
             foreach (var key in contacts)
