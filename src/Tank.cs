@@ -106,7 +106,6 @@ public class Tank : MonoBehaviour
     {
         //move
         // Force is scaled by mass so maxSpeed yields similar acceleration for tanks of any weight.
-        // It is read each step, so a speed raised after Awake takes effect.
         mv = maxSpeed * rbody.mass;
         rbody.AddForce(moveDirection * mv * ds.fdTime,ForceMode.Force);
     }

@@ -86,7 +86,7 @@ namespace UnityEngine
 
         internal virtual float Height
         {
-            get { return Math.Abs(Half.y); }
+            get { return Half.y; }
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace UnityEngine
             Vector3 h = Half;
             Quaternion r = transform.rotation;
             Vector3 l = Quaternion.Inverse(r) * (p - Centre);
-            l = new Vector3(Mathf.Clamp(l.x, -Math.Abs(h.x), Math.Abs(h.x)), Mathf.Clamp(l.y, -Math.Abs(h.y), Math.Abs(h.y)), Mathf.Clamp(l.z, -Math.Abs(h.z), Math.Abs(h.z)));
+            l = new Vector3(Mathf.Clamp(l.x, -h.x, h.x), Mathf.Clamp(l.y, -h.y, h.y), Mathf.Clamp(l.z, -h.z, h.z));
             return Centre + r * l;
         }
 
