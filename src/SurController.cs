@@ -57,8 +57,8 @@ public class SurController : CTController
         {
             if (currentWave + 1 >= waves.Count)
             {
-                // The Win check keeps the reward from being paid twice.
-                if (nGameMenu.State != NGameMenu.NGameMenuState.Win)
+                // Only a level still in play ends here, so the reward is paid once.
+                if (nGameMenu.State == NGameMenu.NGameMenuState.Game)
                 {
                     nGameMenu.Won();
                     SetStats();
@@ -163,6 +163,8 @@ public class SurController : CTController
 
     public override void PlayerKilled()
     {
+        if (nGameMenu.State != NGameMenu.NGameMenuState.Game)
+            return;
         base.PlayerKilled();
         SetStats();
     }

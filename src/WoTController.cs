@@ -32,7 +32,7 @@ public class WoTController : CTController
 
     private void CheckWin()
     {
-        if (enemies.Count == 0 && nGameMenu.State != NGameMenu.NGameMenuState.Win)
+        if (enemies.Count == 0 && nGameMenu.State == NGameMenu.NGameMenuState.Game)
         {
             nGameMenu.Won();
             SetStats();
@@ -105,6 +105,8 @@ public class WoTController : CTController
 
     public override void PlayerKilled()
     {
+        if (nGameMenu.State != NGameMenu.NGameMenuState.Game)
+            return;
         base.PlayerKilled();
         SetStats();
     }

@@ -18,6 +18,12 @@ public class OutcomeTests
         return shown;
     }
 
+    /// <summary>The gold and the labels that show outcome.</summary>
+    static string Results(string shown)
+    {
+        return string.Join("\n", shown.Split('\n').Where(l => l.StartsWith("gold: ") || l.StartsWith("label ")));
+    }
+
     static GameRun Won(int level = 1, params string[] prefs)
     {
         var game = new GameRun(prefs).Start();
@@ -87,6 +93,12 @@ public class OutcomeTests
         Assert.Contains("buttons: Menu, Restart, Next", shown);
         Assert.Contains("gold: 110", shown);
         Assert.Equal("2", game.Pref("1_1_1"));
+        dynamic controller = game.Named("Controller")[0].GetComponent(game.Type("CTController"));
+        controller.player.TakeDamage(100f);
+        string after = game.Do("frames 180", "show");
+        Assert.Contains("player: dead", after);
+        Assert.Equal(Results(shown), Results(after));
+        Assert.Equal("2", game.Pref("1_1_1"));
         Assert.Contains("interstitial YOUR_ADMOB_WON_INTERSTITIAL_UNIT_ID loading", game.Output);
         Assert.Contains("interstitial YOUR_ADMOB_WON_INTERSTITIAL_UNIT_ID shown", game.Output);
 
@@ -118,7 +130,10 @@ public class OutcomeTests
         var game = new GameRun().Start();
         game.Do("seed 6", "load 1_1_001", "frames 30");
         Die(game);
+        game.KillEnemies();
         string shown = game.Do("frames 180", "show");
+        Assert.Contains("game: Lost", shown);
+        Assert.Contains("gold: 110", shown);
         Assert.Contains("label KillsLabel: Kills 0", shown);
         Assert.Contains("label LossLabel: Defeat", shown);
         Assert.Contains("buttons: Menu, Restart", shown);
