@@ -54,6 +54,14 @@ public class AdsController : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// A failed load leaves nothing to wait for, so the next show starts a new request.
+	/// </summary>
+	void OnInterstitialFailedLoading () {
+		iBannerIsLoading = false;
+		showIBannerAsap = false;
+	}
+
+	/// <summary>
 	/// Opening uses up the ad, so every flag is reset and the next show needs a fresh load.
 	/// </summary>
 	void OnInterstitialOpen () {
@@ -96,6 +104,7 @@ public class AdsController : MonoBehaviour {
 			aac.TagForChildDirectedTreatment(false);
 
 			aac.addEventListener("on_interstitial_ad_loaded",              OnInterstitialLoad  );
+			aac.addEventListener("on_interstitial_ad_failed_loading",      OnInterstitialFailedLoading );
 			aac.addEventListener("on_interstitial_ad_opened",              OnInterstitialOpen  );
 			aac.addEventListener("on_interstitial_ad_closed",              OnInterstitialClose );
 			aac.addEventListener("on_interstitial_ad_left_application",    OnInterstitialLeftApplication);
@@ -112,6 +121,7 @@ public class AdsController : MonoBehaviour {
 		adsEnabled = false;
 		if ( smartBanner != null ) {
 			aac.DestroyBanner( smartBanner.id );
+			smartBanner = null;
 		}
 	}
 

@@ -29,11 +29,15 @@ public class ColliderMaker:MonoBehaviour
 
             foreach (Collider c in colls)
             {
-                // Previous generated colliders, named Collider, are kept and other child colliders
-                // are destroyed.
+                // Colliders generated before, named Collider, go with their objects and other child
+                // colliders are destroyed, so only the one made below remains.
                 if (c.name != "Collider")
                 {
                     DestroyImmediate(c);
+                }
+                else
+                {
+                    DestroyImmediate(c.gameObject);
                 }
             }
 

@@ -161,14 +161,14 @@ public class MusicPlayer : MonoBehaviour
     {
         if (InMenu)
         {
-            if (!menuTrack)
+            if (gameTrack)
                 aSource.Stop();
         }
         else
         {
             if (InGame)
             {
-                if (!gameTrack)
+                if (menuTrack)
                     aSource.Stop();
             }
         }

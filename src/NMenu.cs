@@ -60,6 +60,7 @@ public class NMenu : MonoBehaviour
             else
             {
                 singleBack = false;
+                doubleBackTimer = 0f;
                 DoubleBack();
             }
         }
@@ -87,7 +88,7 @@ public class NMenu : MonoBehaviour
     {
         if (control)
         {
-            if (control.activeInHierarchy != active)
+            if (control.activeSelf != active)
                 control.SetActive(active);
         }
         else

@@ -19,7 +19,7 @@ public class Repaint : MonoBehaviour
 			{
 				// Shared materials are compared by identity, so a copied material with the same
 				// look is not replaced.
-				if (r.sharedMaterial.GetInstanceID() == from.GetInstanceID())
+				if (r.sharedMaterial != null && r.sharedMaterial.GetInstanceID() == from.GetInstanceID())
 				{
 					r.sharedMaterial = to;
 				}

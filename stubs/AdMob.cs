@@ -1,7 +1,8 @@
 // Stand-in for the Android AdMob plug-in (AndroidAdMobController, GoogleMobileAdBanner): a plain
 // stand-in with no ad server. Banners are created, shown, hidden and destroyed by unit id; an
-// interstitial loads, opens and is closed by the user, each reply coming on a later frame as the
-// device's messages do. Each change writes one line to standard output.
+// interstitial loads (or fails to, while a test's call has made no ad available), opens and is
+// closed by the user, each reply coming on a later frame as the device's messages do. Each change
+// writes one line to standard output.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -52,6 +53,7 @@ public class AndroidAdMobController : MonoBehaviour
     int nextBanner = 1;
     bool interstitialLoaded, showWhenLoaded;
 
+    public bool adsAvailable = true;
     public bool IsInited;
     public string BannersUunitId;
     public string InterstisialUnitId;
@@ -147,7 +149,7 @@ public class AndroidAdMobController : MonoBehaviour
     public void LoadInterstitialAd()
     {
         Debug.Log("Ads: interstitial " + InterstisialUnitId + " loading");
-        Reply("on_interstitial_ad_loaded", 1);
+        Reply(adsAvailable ? "on_interstitial_ad_loaded" : "on_interstitial_ad_failed_loading", 1);
     }
 
     public void StartInterstitialAd()
@@ -177,6 +179,11 @@ public class AndroidAdMobController : MonoBehaviour
                 interstitialLoaded = true;
             if (reply.Value == "on_interstitial_ad_closed")
                 Debug.Log("Ads: interstitial closed");
+            if (reply.Value == "on_interstitial_ad_failed_loading")
+            {
+                showWhenLoaded = false;
+                Debug.Log("Ads: no interstitial to load");
+            }
             List<Action> list;
             if (listeners.TryGetValue(reply.Value, out list))
                 foreach (Action a in list.ToArray())

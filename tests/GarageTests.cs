@@ -23,8 +23,13 @@ public class GarageTests
         ads.showInterstitialOnTimer = false;
 
         game.Do("click Resume", "frames 1");
+        dynamic admob = game.Get("AndroidAdMobController", "instance");
+        admob.adsAvailable = false;
         shown = game.KillEnemies();
         Assert.Contains("(YOUR_ADMOB_WON_BANNER_UNIT_ID) created and shown", shown);
+        Assert.Contains("no interstitial to load", game.Do("frames 2"));
+        admob.adsAvailable = true;
+        Assert.Contains("interstitial YOUR_ADMOB_WON_INTERSTITIAL_UNIT_ID shown", game.Do("frames 180"));
     }
 
     [Fact]

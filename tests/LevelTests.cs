@@ -113,6 +113,10 @@ public class LevelTests
         game.Do("load 1_1_001", "frames 1");
         float[] lengths = game.Named("Collider").Select(c => (float)c.transform.lossyScale.x + (float)c.transform.lossyScale.z).ToArray();
         Assert.Equal(new float[] { 32, 32, 32, 32, 8 }, lengths);
+        dynamic wall = game.Named("Collider")[0].transform.parent.gameObject;
+        wall.SetActive(false);
+        wall.SetActive(true);
+        Assert.Equal(5, game.Named("Collider").Length);
         Assert.All(game.Named("Post"), p => Assert.Null(p.collider));
         Assert.Equal(2, game.Named("Post").Count(p => (string)p.renderer.sharedMaterial.name == "Brick"));
         Assert.All(game.Named("Post"), p => Assert.Equal((string)p.renderer.sharedMaterial.name == "Brick", (string)p.transform.parent.name == "Cover"));

@@ -184,6 +184,11 @@ public class OutcomeTests
         Assert.Contains("at volume 0.2", game.Do("frames 2", "show"));
         Assert.Contains("at volume 0.2", game.Do("frames 400", "show"));
         Assert.Contains("at volume 1", game.Do("frames 100", "show"));
+
+        game = new GameRun().Start();
+        object music = game.Get("MusicPlayer", "Instance");
+        ((System.Collections.IList)music.GetType().GetField("menu_List", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(music)).Clear();
+        Assert.InRange(Regex.Matches(game.Do("frames 300"), "MusicPlayer plays").Count, 1, 10);
     }
 
     [Fact]
