@@ -87,8 +87,8 @@ public class TankAI:Tank
                 {
                     if (Raycast(target))
                     {
-                        // The spread offset is multiplied together with the position, not added,
-                        // so shotSpread scales the aim point as a whole.
+                        // Only the random offset is scaled by shotSpread, then added to the
+                        // target's position.
                         Shot(target.position + new Vector3(Random.Range(-1f, 1f), 0f, Random.Range(-1f, 1f)) * shotSpread);
                     }
                     else if (rnd > 0.7f)   //miss chance
