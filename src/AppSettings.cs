@@ -17,21 +17,21 @@ public class AppSettings {
 		string data = Resources.Load( file ).ToString();
 		XMLParser parser = new XMLParser();
 		XMLNode node = parser.Parse(data);
-		XMLNodeList langs = (XMLNodeList)node["body"];
-		XMLNodeList build = FindNode(langs, "Build");
-		XMLNodeList bannerLang = FindNode( build, "Banner" );
+		XMLNodeList body = (XMLNodeList)node["body"];
+		XMLNodeList build = FindNode(body, "Build");
+		XMLNodeList bannerNode = FindNode( build, "Banner" );
 		
 		// bool.Parse throws unless the text is True or False, in any case.
-		banner = bool.Parse( GetValue( bannerLang, "Banner" ) );
+		banner = bool.Parse( GetValue( bannerNode, "Banner" ) );
 		
 		//BUNDLE ID
-		XMLNodeList boundleLang = FindNode( build, "BundleIdentifier" );
-		boundle = GetValue( boundleLang, "BundleIdentifier" );
+		XMLNodeList bundleNode = FindNode( build, "BundleIdentifier" );
+		boundle = GetValue( bundleNode, "BundleIdentifier" );
 		
 		//LANGUAGE
-		XMLNodeList currentlanguages = FindNode( build, "Language" );
+		XMLNodeList languageNode = FindNode( build, "Language" );
 		List<string> arr = new List<string>();
-		arr.Add( GetValue (currentlanguages, "Language") );
+		arr.Add( GetValue (languageNode, "Language") );
 		language = GetLanguage( arr );
 	}
 

@@ -78,7 +78,7 @@ public class BillingController : MonoBehaviour {
 		AndroidInAppPurchaseManager.ActionProductPurchased           += OnAndroidProductPurchased;
 		AndroidInAppPurchaseManager.ActionProductConsumed            += OnAndroidProductConsumed;
 		AndroidInAppPurchaseManager.ActionBillingSetupFinished       += OnAndroidBillingSetupFinished;
-		AndroidInAppPurchaseManager.ActionRetrieveProductFinished    += OnAndroidRetrieveProductsFinised;
+		AndroidInAppPurchaseManager.ActionRetrieveProductFinished    += OnAndroidRetrieveProductsFinished;
 		AndroidInAppPurchaseManager.ActionPurchasesLoaded            += OnAndroidPurchasesLoaded;
 		AndroidInAppPurchaseManager.ActionProductsLoaded             += OnAndroidProductsLoaded;
 
@@ -100,7 +100,7 @@ public class BillingController : MonoBehaviour {
 		}
 	}
 	
-	void OnAndroidRetrieveProductsFinised ( BillingResult result ) {
+	void OnAndroidRetrieveProductsFinished ( BillingResult result ) {
 		if ( result.isSuccess ) {
 			// Purchase and Consume do nothing until this is set, which happens only after product
 			// details were retrieved.

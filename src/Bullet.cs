@@ -79,7 +79,7 @@ public class Bullet : MonoBehaviour
 
 	private void OnCollisionEnter(Collision col)
 	{
-		bool b = false;
+		bool blowUp = false;
         if (col.gameObject.layer > 0)
         {
             Transform root = col.transform.root;
@@ -110,7 +110,7 @@ public class Bullet : MonoBehaviour
                         CTController.Instance.hitShots++;
                     }
                     tank.TakeDamage(damage);
-                    b = true;
+                    blowUp = true;
                 }
             }
             else
@@ -130,10 +130,10 @@ public class Bullet : MonoBehaviour
         }
         else
         {
-            b = true;
+            blowUp = true;
         }
 
-        if (b)
+        if (blowUp)
         {
             BlowUp();
         }

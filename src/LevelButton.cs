@@ -8,7 +8,7 @@ public class LevelButton : MonoBehaviour
     public int level;
     public LevelSelect levelSelect;
     public GameObject[] stars;
-    private bool avalible;
+    private bool available;
 
     private void Start()
     {
@@ -32,23 +32,23 @@ public class LevelButton : MonoBehaviour
             if (LevelStats.GetLevelStats(levelSelect.world, level - 1, levelSelect.levelType) == 0 && 
                 LevelStats.GetLevelStats(levelSelect.world, level, levelSelect.levelType) == 0)
             {
-                avalible = false;
+                available = false;
                 GetComponent<UIWidget>().alpha = 0.5f;
             }
             else
             {
-                avalible = true;
+                available = true;
             }
         }
         else
         {
-            avalible = true;
+            available = true;
         }
     }
 
     public void LevelButton_Click()
     {
-        if (avalible)
+        if (available)
         {
             NMainMenu.Instance.OnLevelButton_Click();
             levelSelect.SelectLevel(level);

@@ -30,7 +30,7 @@ public class LevelSelect : NMenu {
 	
 	public void SelectLevel (int level)
 	{
-		string lvelStr = string.Empty;
+		string levelName = string.Empty;
 		string c = string.Empty;
 		// Pads the level to three digits. For world 2, Campaign and level 7 this gives "2_1_007";
 		// level 42 gives "2_1_042". From 100 on there is no padding.
@@ -42,13 +42,13 @@ public class LevelSelect : NMenu {
 		// Campaign puts 1 in the middle and Survival 2. Any other type leaves the string empty.
 		switch (levelType) {
 			case LevelStats.LevelType.Campaign:
-				lvelStr = world + "_" + 1 + "_" + c + level;
+				levelName = world + "_" + 1 + "_" + c + level;
 				break;
 			case LevelStats.LevelType.Survival:
-				lvelStr = world + "_" + 2 + "_" + c + level;
+				levelName = world + "_" + 2 + "_" + c + level;
 				break;
 		}	
-		NMainMenu.Instance.SetSelecetdLevel (lvelStr);
+		NMainMenu.Instance.SetSelecetdLevel (levelName);
 	}
 	
 	private void CheckNavButtons () {

@@ -17,11 +17,11 @@ public class LocalizedUILabel : UILabel {
 		string pattern = @"(?<=\[)(\w*\s*\d*)*(?=\])";
 		string temp = source;
 		
-		MatchCollection mathces = Regex.Matches( source, pattern );
+		MatchCollection matches = Regex.Matches( source, pattern );
 		
 		int offset = 0;
 		
-		foreach ( Match m in mathces ) {
+		foreach ( Match m in matches ) {
 			string loc = Localizator.GetString( m.Value );
 			// The -1 and +1 drop the brackets. The offset tracks the length change: replacing key
 			// "Play" with "Jugar" adds 5-4-2 = -1.
