@@ -43,7 +43,7 @@ public class Settings : MonoBehaviour {
             SetActive(soundDisabled, false);
         }
 
-        UserSettings.SetSoundVolume((float)soundSlider.value);
+        UserSettings.SetSoundVolume(soundSlider.value);
     }
 
     public void OnMusicSlider_ValueChange()
@@ -58,7 +58,7 @@ public class Settings : MonoBehaviour {
             SetActive(musicEnabled, true);
             SetActive(musicDisabled, false);
         }
-        UserSettings.SetMusicVolume((float)musicSlider.value);
+        UserSettings.SetMusicVolume(musicSlider.value);
         // Music volume is applied immediately to the playing track after being saved.
         MusicPlayer.Instance.VolumeToSettings();
     }

@@ -80,7 +80,7 @@ public class SurController : CTController
     private void SetStats()
     {
         int accuracy = Mathf.Clamp(totalShots > 0 ? (int)((float)hitShots / (float)totalShots * 100) : 0, 0, 100);
-        int health = Mathf.Clamp((int)((float)player.hpCur / (float)player.hpMax * 100f), 0, 100);
+        int health = Mathf.Clamp((int)(player.hpCur / player.hpMax * 100f), 0, 100);
         bool noDamage = health >= 100;
         bool won = nGameMenu.State == NGameMenu.NGameMenuState.Win;
         bool highAccuracy = accuracy >= 75;
@@ -180,8 +180,7 @@ public class SurController : CTController
                 break;
 
             case DropController.DropType.Health:
-                Tank p = player.GetComponent<Tank>();
-                p.hpCur += value;
+                player.hpCur += value;
                 break;
         } 
     }

@@ -43,7 +43,7 @@ public class WoTController : CTController
     private void SetStats()
     {
         int accuracy = Mathf.Clamp(totalShots > 0 ? (int)((float)hitShots / (float)totalShots * 100) : 0, 0, 100);
-        int health = Mathf.Clamp((int)((float)player.hpCur / (float)player.hpMax * 100f), 0, 100);
+        int health = Mathf.Clamp((int)(player.hpCur / player.hpMax * 100f), 0, 100);
         bool noDamage = health >= 100;
         bool won = nGameMenu.State == NGameMenu.NGameMenuState.Win;
         bool highAccuracy = accuracy >= 75;
@@ -122,8 +122,7 @@ public class WoTController : CTController
                 break;
 
             case DropController.DropType.Health:
-                Tank p = player.GetComponent<Tank>();
-                p.hpCur += value;
+                player.hpCur += value;
                 break;
         } 
     }
