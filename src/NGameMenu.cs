@@ -533,7 +533,7 @@ public class NGameMenu : NMenu
         {
             SoundPlayer.Instance.PlayClick();
             SendEvent("Restart");
-            state = state = NGameMenuState.Shop;
+            state = NGameMenuState.Shop;
             nextLevelName = Application.loadedLevelName;
         }
     }
