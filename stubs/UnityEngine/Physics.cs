@@ -158,7 +158,7 @@ namespace UnityEngine
             get
             {
                 Vector3 s = transform.lossyScale;
-                return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+                return radius * Math.Max(s.x, Math.Max(s.y, s.z));
             }
         }
 
@@ -266,7 +266,7 @@ namespace UnityEngine
                 if (n.sqrMagnitude < 1e-9f)
                     continue;
                 n = n.normalized;
-                float along = n.x * d.x + n.z * d.z;
+                float along = Vector3.Dot(n, d);
                 float depth = a.Reach(n) + b.Reach(n) - Math.Abs(along);
                 if (depth <= 0)
                     return false;
